@@ -1,0 +1,9 @@
+using UnityEngine;
+using UniRx;
+
+namespace Klondike
+{
+    public class IOSStoreManager : MonoBehaviour
+    {
+    }
+}
