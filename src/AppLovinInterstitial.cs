@@ -26,7 +26,7 @@ public class AppLovinInterstitial : Klondike.InterstitialAdBase
         }
     }
 
-    public UniRx.IObservable<Unit> OnLoadAsObservable()
+    public IObservable<Unit> OnLoadAsObservable()
     {
         return OnLoadSubject.AsObservable();
     }

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityUtility;
 
+namespace Klondike {
 public class Formatter
 {
     public enum Language
@@ -47,4 +48,5 @@ public class Formatter
             return FormatedString(seconds, Language.English);
         }
     }
+}
 }

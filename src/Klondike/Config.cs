@@ -5,6 +5,9 @@ namespace Klondike
   /// </summary>
   public class Config : AutoHashSerialize
   {
+    /// <summary>The stored game_level values; Big is the hard level with its big stock.</summary>
+    public enum Level { Normal, Big, Easy }
+
     [Save] public float se = 0.9f;
     [Save] public float bgm = 0.9f;
     [Save] public float voice = 1.0f;

@@ -61,17 +61,17 @@ namespace Klondike
             itemRouletteTimer.StartTimer();
 
             var roulette = ItemRoulette.Create(
-                prefab: itemRoulettePrefab, 
+                itemRoulettePrefab: itemRoulettePrefab, 
                 parent: main.uiTable.gameObject.transform, 
-                pos: Vector3.zero, 
+                position: Vector3.zero, 
                 scale: Vector3.one, 
-                autoStart: true);
+                isFree: true);
 
             roulette.OnCloseAsObservable()
                 .First()
                 .Subscribe(prize => 
                 {
-                    if (prize == ItemLotteryArea.PrizeType.AceOnce)
+                    if (prize == ItemLotteryArea.PrizeType.Search)
                     {
                         SaveManager.status.isUsedItem = true;
                         main.uiTable.ShowAceMarks();

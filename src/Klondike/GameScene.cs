@@ -43,7 +43,12 @@ namespace Klondike {
                 }
             }
 
-            StartNewGame ();
+            if (HasSuspendedData ()) {
+                Init ();
+                CreateGameRoutine ().LoadGame ();
+            } else {
+                StartNewGame ();
+            }
         }
 
         private void Init () {

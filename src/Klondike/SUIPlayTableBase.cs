@@ -384,7 +384,7 @@ namespace Klondike {
 		
 		private Subject<Unit> didCardMove;
 		
-		public UniRx.IObservable<Unit> DidCardMoveAsObservable() {
+		public IObservable<Unit> DidCardMoveAsObservable() {
 			// The subject is made on first request; moves before that emit nothing.
 			return didCardMove ?? (didCardMove = new Subject<Unit>());
 		}

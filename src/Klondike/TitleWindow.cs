@@ -72,7 +72,7 @@ namespace Klondike {
                 })
                 
                 .Subscribe(prize => {
-                    if (prize == ItemLotteryArea.PrizeType.Once) {
+                    if (prize == ItemLotteryArea.PrizeType.Search) {
                         SaveManager.status.NumberOfSearchItem.Value++;
                     } else if (prize == ItemLotteryArea.PrizeType.All) {
                         SaveManager.status.NumberOfAceToPileItem.Value++;

@@ -148,7 +148,7 @@ namespace Klondike {
       CachedSingletonMonoBehaviour<AudioManager>.SharedInstance.SetMuteBGM(false);
       if (completed != null) completed.OnNext(UniRx.Unit.Default);
     }
-    public UniRx.IObservable<UniRx.Unit> CompletedAsObservable() {
+    public IObservable<UniRx.Unit> CompletedAsObservable() {
       // The subject is created lazily, so events raised before anyone subscribes are dropped.
       return completed = completed ?? new UniRx.Subject<UniRx.Unit>();
     }
@@ -158,7 +158,7 @@ namespace Klondike {
       CachedSingletonMonoBehaviour<AudioManager>.SharedInstance.SetMuteBGM(false);
       if (failed != null) failed.OnNext(UniRx.Unit.Default);
     }
-    public UniRx.IObservable<UniRx.Unit> FailedAsObservable() {
+    public IObservable<UniRx.Unit> FailedAsObservable() {
       return failed = failed ?? new UniRx.Subject<UniRx.Unit>();
     }
 

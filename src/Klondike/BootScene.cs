@@ -1,0 +1,31 @@
+using System.Collections;
+using UnityEngine;
+using UniRx;
+
+namespace Klondike
+{
+	/// <summary>
+	/// The boot scene's component. Its object holds the app-wide singletons and is kept across scenes.
+	/// It loads the save data, then opens the game scene when a suspended table waits and the app was
+	/// not left on the title, else the title.
+	/// </summary>
+	public class BootScene : MonoBehaviour
+	{
+		void Awake()
+		{
+			DontDestroyOnLoad(gameObject);
+			SaveManager.SharedInstance.Load();
+			AudioManager.SharedInstance.Initialize(SaveManager.config.se, SaveManager.config.bgm);
+			ReviewReminderProxy.SharedInstance.EnsureDefinitions();
+		}
+
+		IEnumerator Start()
+		{
+			// The card views take the chosen card design from the cache when a table is built.
+			yield return AssetBundleLoader.SharedInstance.LoadCardsAsset(SaveManager.design.currentCard.Value).First().ToYieldInstruction();
+
+			var leftOnTitle = PrefsSerialize.LoadInt(Keystore.quit_on_title, 0) == 1;
+			SceneLoader.Load(PrefsSerialize.IsLoadable(Keystore.table_data) && !leftOnTitle ? "game" : "title");
+		}
+	}
+}

@@ -1,0 +1,32 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements): a shown video plays to the end and reports Finished through resultCallback.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback { get; set; }
+	}
+
+	public static class Advertisement
+	{
+		public static bool isInitialized { get; private set; }
+
+		public static void Initialize(string gameId)
+		{
+			Debug.Log("Unity Ads: Initialize " + gameId);
+			isInitialized = true;
+		}
+
+		public static bool IsReady(string placementId) { return isInitialized; }
+
+		public static void Show(string placementId, ShowOptions options)
+		{
+			Debug.Log("Unity Ads: Show " + placementId);
+			var result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+			Engine.Post(() => { if (options != null && options.resultCallback != null) options.resultCallback(result); });
+		}
+	}
+}
