@@ -33,7 +33,7 @@ namespace Klondike {
     /// </summary>
     public int bootCount {
       get {
-        var count = PrefsSerialize.LoadInt(KEY_BOOT_COUNT);
+        var count = PrefsSerialize.LoadInt(KEY_BOOT_COUNT, 0);
         PrefsSerialize.Save(KEY_BOOT_COUNT, count + 1);
         return count;
       }

@@ -1,4 +1,4 @@
-// Stand-in for the AdGeneration (ADG) Unity SDK: each slot loads at once and reports ADGReceiveAd to MessageObjName.
+// Stand-in for the AdGeneration (ADG) Unity SDK: each slot loads at once and reports ADGReceiveAd to MessageObjName; a shown interstitial reports ADGCloseInterstitial.
 using UnityEngine;
 
 public abstract class ADGSlot<T> where T : ADGSlot<T>
@@ -26,3 +26,18 @@ public abstract class ADGSlot<T> where T : ADGSlot<T>
 public class ADGUnitySDK : ADGSlot<ADGUnitySDK> { }
 public class ADGUnitySDKLoadingRectangle : ADGSlot<ADGUnitySDKLoadingRectangle> { }
 public class ADGUnitySDKResultRectangle : ADGSlot<ADGUnitySDKResultRectangle> { }
+
+// The interstitial slot: showADG shows it and, in the next frame, reports that it was closed.
+public class ADGUnitySDKInterstitial : ADGSlot<ADGUnitySDKInterstitial>
+{
+	public static new void showADG()
+	{
+		Debug.Log("ADGUnitySDKInterstitial: showADG " + AndroidLocationID);
+		var name = MessageObjName;
+		Engine.Post(() =>
+		{
+			var target = name == null ? null : GameObject.Find(name);
+			if (target != null) target.SendMessage("ADGCloseInterstitial", "CLOSED");
+		});
+	}
+}

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook Audience Network Unity SDK: an ad view loads at once and calls AdViewDidLoad in the next frame.
+// Stand-in for the Facebook Audience Network Unity SDK: an ad view or interstitial loads at once and calls its DidLoad in the next frame; a shown interstitial calls InterstitialAdDidClose in the frame after.
 using System;
 using UnityEngine;
 
@@ -8,6 +8,7 @@ namespace AudienceNetwork
 
 	public delegate void FBAdViewBridgeCallback();
 	public delegate void FBAdViewBridgeErrorCallback(string error);
+	public delegate void FBInterstitialAdBridgeCallback();
 
 	public static class AdSettings
 	{
@@ -50,6 +51,44 @@ namespace AudienceNetwork
 
 		// A disposed view counts as gone, like a destroyed Unity object.
 		public static implicit operator bool(AdView view) { return view != null && !view.disposed; }
+	}
+
+	public class InterstitialAd : IDisposable
+	{
+		public FBInterstitialAdBridgeCallback InterstitialAdDidLoad;
+		public FBInterstitialAdBridgeCallback InterstitialAdDidClose;
+
+		readonly string placementId;
+		bool loaded, disposed;
+
+		public InterstitialAd(string placementId)
+		{
+			this.placementId = placementId;
+			Debug.Log("Audience Network: InterstitialAd " + placementId);
+		}
+
+		public void Register(GameObject gameObject) { Debug.Log("Audience Network: InterstitialAd " + placementId + " registered to " + gameObject.name); }
+
+		public void LoadAd()
+		{
+			Debug.Log("Audience Network: interstitial LoadAd " + placementId);
+			Engine.Post(() => { if (disposed) return; loaded = true; if (InterstitialAdDidLoad != null) InterstitialAdDidLoad(); });
+		}
+
+		public bool Show()
+		{
+			Debug.Log("Audience Network: interstitial Show " + placementId);
+			if (!loaded || disposed) return false;
+			loaded = false;
+			Engine.Post(() => { if (InterstitialAdDidClose != null) InterstitialAdDidClose(); });
+			return true;
+		}
+
+		public void Dispose()
+		{
+			Debug.Log("Audience Network: interstitial Dispose " + placementId);
+			disposed = true;
+		}
 	}
 }
 

@@ -36,9 +36,10 @@ namespace UniRx
         public IDisposable Subscribe(IObserver<T> observer) => inner.Subscribe(observer);
     }
 
-    public class AsyncSubject<T> : IObserver<T>, IObservable<T>
+    public class AsyncSubject<T> : IObserver<T>, IObservable<T>, IDisposable
     {
         readonly RxSubjects.AsyncSubject<T> inner = new RxSubjects.AsyncSubject<T>();
+        public void Dispose() => inner.Dispose();
         public void OnNext(T value) => inner.OnNext(value);
         public void OnError(Exception error) => inner.OnError(error);
         public void OnCompleted() => inner.OnCompleted();
