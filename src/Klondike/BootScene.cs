@@ -23,6 +23,11 @@ namespace Klondike
 		{
 			// The card views take the chosen card design from the cache when a table is built.
 			yield return AssetBundleLoader.SharedInstance.LoadCardsAsset(SaveManager.design.currentCard.Value).First().ToYieldInstruction();
+			// The remote settings and the login check wait for the network; the first scene opens after them.
+			while (NetworkController.SharedInstance.IsAnyConnect())
+			{
+				yield return null;
+			}
 
 			var leftOnTitle = PrefsSerialize.LoadInt(Keystore.quit_on_title, 0) == 1;
 			SceneLoader.Load(PrefsSerialize.IsLoadable(Keystore.table_data) && !leftOnTitle ? "game" : "title");

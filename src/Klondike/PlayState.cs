@@ -72,6 +72,7 @@ namespace Klondike {
 
         protected override void OnSuspend() {
             main.Save();
+            CachedSingletonMonoBehaviour<PlayerDataCollector>.SharedInstance.SaveGameData();
         }
 
         protected override void OnResume() {

@@ -96,7 +96,7 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears every registry; PlayerPrefs are kept.</summary>
 		public static void Reset()
 		{
-			foreach (var go in roots.ToArray()) DestroyNow(go);
+			foreach (var go in roots.AsEnumerable().Reverse().ToArray()) DestroyNow(go);
 			foreach (var go in objects.ToArray()) go.destroyed = true;
 			objects.Clear(); roots.Clear(); coroutines.Clear(); pendingDestroy.Clear(); ticks.Clear();
 			while (posted.TryDequeue(out _)) { }
