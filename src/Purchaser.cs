@@ -162,6 +162,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 		if (!IsInitialized()) {
 			// ... report the situation and stop restoring. Consider either waiting longer, or retrying initialization.
 			Debug.Log("RestorePurchases FAIL. Not initialized.");
+			restorePurchasesSubject.OnNext(false);
 			return;
 		}
 
@@ -187,6 +188,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 		else {
 			// We are not running on an Apple device. No work is necessary to restore purchases.
 			Debug.Log("RestorePurchases FAIL. Not supported on this platform. Current = " + Application.platform);
+			restorePurchasesSubject.OnNext(false);
 		}
 	}
 

@@ -108,8 +108,6 @@ public class WallpaperSelectionWindow : MonoBehaviour
 					null,
 					PurchaseProcessWindow.TransactionType.Restore);
 
-				Purchaser.Instance.RestorePurchases();
-
 				Purchaser.Instance.restorePurchasesAsObservable()
 					.TakeUntilDestroy(window)
 					.First()
@@ -127,6 +125,7 @@ public class WallpaperSelectionWindow : MonoBehaviour
 						SaveManager.design.UnlockWallpaperByProductId(productId);
 					});
 
+				Purchaser.Instance.RestorePurchases();
 			}).AddTo(gameObject);
 	}
 

@@ -23,8 +23,9 @@ namespace Klondike
 		{
 			// The card views take the chosen card design from the cache when a table is built.
 			yield return AssetBundleLoader.SharedInstance.LoadCardsAsset(SaveManager.design.currentCard.Value).First().ToYieldInstruction();
-			// The remote settings and the login check wait for the network; the first scene opens after them.
-			while (NetworkController.SharedInstance.IsAnyConnect())
+			// The first scene opens once the remote settings are in and the login check, which waits for
+			// the network, has run.
+			while (!DatastoreManager.SharedInstance.Initialized || NetworkController.SharedInstance.IsAnyConnect())
 			{
 				yield return null;
 			}

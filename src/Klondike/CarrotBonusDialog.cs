@@ -21,9 +21,8 @@ namespace Klondike
 				{
 					int value = FixedNumber.bonusItemNum;
 
-					// The bonus is added to Carrots and to the items, then saved along with
-					// today's date so the dialog counts as used today.
-					SaveManager.status.Carrots.Value += value;
+					// The bonus is added to the items, then saved along with today's date so the
+					// dialog counts as used today.
 					SaveManager.SharedInstance.AddItems(value);
 					SaveManager.status.carrotBonusDay = System.DateTime.Today;
 					SaveManager.SharedInstance.Save();

@@ -95,8 +95,8 @@ namespace Klondike
 				return;
 			}
 
-			// Passing false keeps the start button hidden, and the window is destroyed only after
-			// the wallpaper loads successfully.
+			// Passing false keeps the start button hidden; the window is destroyed once the wallpaper
+			// has loaded or the download has failed.
 			var window = WaitingWindow.Create(waitingWindowPrefab, transform.parent, false);
 			AssetBundleDownloader.Create()
 				.Subscribe(_ =>
@@ -115,6 +115,7 @@ namespace Klondike
 						});
 				}, ex =>
 				{
+					Destroy(window.gameObject);
 					var title = "通信エラー";
 					var message = "コンテンツのダウンロードに失敗しました。インターネット接続を確認して、再度お試しください。";
 					if (Application.platform == RuntimePlatform.IPhonePlayer)

@@ -49,7 +49,7 @@ namespace Klondike
 				{
 					uiTable.MoveAceToSixCards();
 				}
-			});
+			}).AddTo(this);
 		}
 
 		/// <summary>

@@ -31,7 +31,7 @@ public static class AppLovin
 		Debug.Log("AppLovin: ShowRewardedInterstitial");
 		if (!rewardedLoaded) return;
 		rewardedLoaded = false;
-		Report("DISPLAYEDINTER", () => Report("HIDDENREWARDED"));
+		Report("DISPLAYEDINTER", () => VideoPlayback.Play(() => Report("HIDDENREWARDED")));
 	}
 
 	// Sent on the main thread in the next frame: to the object named by SetUnityAdListener, or, while no

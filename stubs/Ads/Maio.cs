@@ -1,4 +1,4 @@
-// Stand-in for the maio video ad SDK: after Start a video is ready at once; a shown video reports finished, then closed.
+// Stand-in for the maio video ad SDK: after Start a video is ready at once; a shown video plays, then reports finished and closed.
 using System;
 using UnityEngine;
 
@@ -23,9 +23,9 @@ public static class Maio
 			Engine.Post(() => { if (OnFailed != null) OnFailed("", FailReason.Unknown); });
 			return;
 		}
-		Engine.Post(() =>
+		VideoPlayback.Play(() =>
 		{
-			if (OnFinishedAd != null) OnFinishedAd("", 30, false, "");
+			if (OnFinishedAd != null) OnFinishedAd("", (int)VideoPlayback.Length, false, "");
 			if (OnClosedAd != null) OnClosedAd("");
 		});
 	}

@@ -25,8 +25,9 @@ namespace UnityEngine.Advertisements
 		public static void Show(string placementId, ShowOptions options)
 		{
 			Debug.Log("Unity Ads: Show " + placementId);
-			var result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
-			Engine.Post(() => { if (options != null && options.resultCallback != null) options.resultCallback(result); });
+			Action<ShowResult> report = result => { if (options != null && options.resultCallback != null) options.resultCallback(result); };
+			if (isInitialized) VideoPlayback.Play(() => report(ShowResult.Finished));
+			else Engine.Post(() => report(ShowResult.Failed));
 		}
 	}
 }
