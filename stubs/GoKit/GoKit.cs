@@ -185,7 +185,6 @@ public class GoTweenConfig
     public GoTweenConfig addTweenProperty(AbstractTweenProperty property) { tweenProperties.Add(property); return this; }
     public GoTweenConfig scale(float endValue, bool isRelative = false) => scale(new Vector3(endValue, endValue, endValue), isRelative);
     public GoTweenConfig scale(Vector3 endValue, bool isRelative = false) => addTweenProperty(new ScaleTweenProperty(endValue, isRelative));
-    public GoTweenConfig position(Vector3 endValue, bool isRelative = false) => addTweenProperty(new PositionTweenProperty(endValue, isRelative));
     public GoTweenConfig localPosition(Vector3 endValue, bool isRelative = false) => addTweenProperty(new PositionTweenProperty(endValue, isRelative, true));
     public GoTweenConfig localRotation(Vector3 endValue, bool isRelative = false) => addTweenProperty(new RotationTweenProperty(endValue, isRelative, true));
     public GoTweenConfig localEulerAngles(Vector3 endValue, bool isRelative = false) => addTweenProperty(new EulerAnglesTweenProperty(endValue, isRelative, true));

@@ -152,12 +152,11 @@ namespace UnityEngine
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 	}
 
-	/// <summary>A transform matrix kept as its translation, rotation and scale.</summary>
+	/// <summary>A transform matrix kept as its translation, rotation and scale, for the gizmo drawing.</summary>
 	public struct Matrix4x4
 	{
-		Vector3 t; Quaternion r; Vector3 s;
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { return new Matrix4x4 { t = pos, r = q, s = s }; }
-		public Vector3 MultiplyPoint(Vector3 p) { return t + r * Vector3.Scale(s, p); }
+		public Vector3 translation; public Quaternion rotation; public Vector3 scale;
+		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { return new Matrix4x4 { translation = pos, rotation = q, scale = s }; }
 	}
 
 	public static class Mathf

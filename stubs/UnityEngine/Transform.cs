@@ -21,8 +21,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public Vector3 lossyScale { get { return parentT == null ? m_LocalScale : Vector3.Scale(parentT.lossyScale, m_LocalScale); } }
@@ -87,7 +85,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public int GetSiblingIndex() { return Siblings().IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			var list = Siblings();

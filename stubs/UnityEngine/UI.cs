@@ -155,14 +155,6 @@ namespace UnityEngine.UI.Extensions
 
 	public class HorizontalScrollSnap : MonoBehaviour
 	{
-		public class SelectionPageChangedEvent : UnityEvent<int> { }
-		[SerializeField] SelectionPageChangedEvent m_OnSelectionPageChangedEvent = new SelectionPageChangedEvent();
-		public SelectionPageChangedEvent OnSelectionPageChangedEvent { get { return m_OnSelectionPageChangedEvent; } }
 		public int CurrentPage { get; private set; }
-		public void GoToScreen(int screenIndex)
-		{
-			CurrentPage = screenIndex;
-			m_OnSelectionPageChangedEvent.Invoke(screenIndex);
-		}
 	}
 }
