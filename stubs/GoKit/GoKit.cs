@@ -234,7 +234,7 @@ public abstract class AbstractVector3TweenProperty : AbstractTweenProperty
     {
         var transform = (Transform)target;
         return between(get(transform), endValue, isFrom, (a, b) => a + b,
-            (a, b, t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t), v => set(transform, v));
+            Vector3.Lerp, v => set(transform, v));
     }
 }
 
@@ -278,7 +278,7 @@ public class ColorTweenProperty : AbstractTweenProperty
     {
         var p = member(target, propertyName);
         return between((Color)p.get(), endValue, isFrom, (a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a),
-            (a, b, t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t),
+            Color.Lerp,
             v => p.set(v));
     }
 }

@@ -39,10 +39,10 @@ namespace UnityEngine
 			queuedKeys.Clear();
 			for (int n = posted.Count; n > 0 && posted.TryDequeue(out var action); n--) Guard(action);
 			RunStarts();
-			foreach (var b in Behaviours().Where(b => b.started && b.isActiveAndEnabled)) if (b.isActiveAndEnabled) Invoke(b, "Update");
+			foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled) Invoke(b, "Update");
 			RunCoroutines(false);
 			foreach (var t in ticks.ToArray()) if (!t.removed) Guard(t.action);
-			foreach (var b in Behaviours().Where(b => b.started && b.isActiveAndEnabled)) if (b.isActiveAndEnabled) Invoke(b, "LateUpdate");
+			foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled) Invoke(b, "LateUpdate");
 			RunCoroutines(true);
 			foreach (var o in pendingDestroy.ToArray()) DestroyNow(o);
 			pendingDestroy.Clear();
