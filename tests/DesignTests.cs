@@ -163,6 +163,7 @@ namespace Klondike.Tests
 			Host.Click(items[1], "voiceButton");
 			Assert.Equal("bg_2_normal_start", voice.clip.name);
 			Assert.True(voice.isPlaying);
+			Assert.Equal(SaveManager.config.voice, voice.volume);
 			Host.Click(items[1], "voiceButton");
 			Assert.Equal("bg_2_normal_stock", voice.clip.name);
 

@@ -183,7 +183,16 @@ namespace Klondike.Tests
 			CloseHowto();
 			var timer = Timer.Find("ItemRouletteTimer");
 			Assert.True(timer.IsStop);
+
+			// The first game of the day offers the carrot bonus: its watched video adds the bonus carrots
+			// and marks the day.
+			var bonus = Object.FindObjectOfType<CarrotBonusDialog>();
 			int carrots = SaveManager.status.Carrots.Value;
+			Host.Click(bonus, "button_ok");
+			Until(() => bonus == null);
+			Assert.Equal(carrots + FixedNumber.bonusItemNum, SaveManager.status.Carrots.Value);
+			Assert.Equal(DateTime.Today, SaveManager.status.carrotBonusDay);
+			carrots = SaveManager.status.Carrots.Value;
 
 			// The item window's roulette button plays a video; its end opens the free roulette and restarts the timer.
 			var window = OpenItems(main);
@@ -199,9 +208,11 @@ namespace Klondike.Tests
 			Assert.InRange(timer.RecoveryTimeLeft.Value.TotalMinutes, 179, 180);
 			Assert.Equal(carrots, SaveManager.status.Carrots.Value);
 
-			// Next launch (how-to seen, the timer stopped): a game start offers the free roulette for a video.
+			// Next launch (how-to seen, the timer stopped): a game start offers the free roulette for a video,
+			// and no carrot bonus the same day.
 			Launch();
 			main = Play("normalButton", 6);
+			Assert.Null(Object.FindObjectOfType<CarrotBonusDialog>());
 			timer = Timer.Find("ItemRouletteTimer");
 			Assert.True(HowtoWindow.Instance == null);
 			var dialog = FreeItemRouletteDialog.Instance;
@@ -216,15 +227,15 @@ namespace Klondike.Tests
 			Assert.True(dialog == null);
 			AssertPrizeOnTable(main, prize);
 
-			// The carrot bonus dialog (PlayView's carrotBonusDialog prefab): a watched video adds its bonus
-			// carrots and marks the day.
-			var bonus = Object.Instantiate(Host.Prefabs["carrot_bonus_dialog"]).GetComponent<CarrotBonusDialog>();
-			bonus.transform.SetParent(main.scene.screen.transform);
-			Engine.Step();
+			// On another day the bonus is offered again; closing it marks the day and adds nothing.
+			Launch(() => SaveManager.status.carrotBonusDay = DateTime.Today.AddDays(-1));
+			main = Play("normalButton", 7);
+			bonus = Object.FindObjectOfType<CarrotBonusDialog>();
 			carrots = SaveManager.status.Carrots.Value;
-			Host.Click(bonus, "button_ok");
-			Until(() => bonus == null);
-			Assert.Equal(carrots + FixedNumber.bonusItemNum, SaveManager.status.Carrots.Value);
+			Host.Click(bonus, "closeButton");
+			Run(0.1f);
+			Assert.True(bonus == null);
+			Assert.Equal(carrots, SaveManager.status.Carrots.Value);
 			Assert.Equal(DateTime.Today, SaveManager.status.carrotBonusDay);
 		}
 
@@ -243,8 +254,6 @@ namespace Klondike.Tests
 			Assert.Equal(new[] { 0.3f, 0.4f, 0.5f }, new[] { "seVolume", "bgmVolume", "voiceVolume" }.Select(n => slider(n).value));
 			Assert.Equal(new[] { "False:False:True", "True:True:False", "False:False:True" }, new[] { "tapMoveToggle", "autoClearToggle", "autoFaceupToggle" }.Select(n => shown(toggle(n))));
 
-			foreach (var n in new[] { "tapMoveToggle", "autoClearToggle", "autoFaceupToggle" }) Host.Click(toggle(n).gameObject);
-			Assert.Equal(new[] { "True:True:False", "False:False:True", "True:True:False" }, new[] { "tapMoveToggle", "autoClearToggle", "autoFaceupToggle" }.Select(n => shown(toggle(n))));
 			var bgm = Object.FindObjectOfType<AudioManager>().GetComponentsInChildren<AudioSource>().Single(a => a.name == "audio_object");
 			Assert.Equal(0.4f * AudioManager.volume_bgm_default, bgm.volume, 3);
 			slider("seVolume").value = 0.7f;
@@ -252,6 +261,9 @@ namespace Klondike.Tests
 			slider("voiceVolume").value = 0.8f;
 			Assert.Equal(0.2f * AudioManager.volume_bgm_default, bgm.volume, 3);
 			Assert.Equal(0.8f, VoiceManager.SharedInstance._voiceVolume);
+			// The toggles, changed after the last slider, save their own changes.
+			foreach (var n in new[] { "tapMoveToggle", "autoClearToggle", "autoFaceupToggle" }) Host.Click(toggle(n).gameObject);
+			Assert.Equal(new[] { "True:True:False", "False:False:True", "True:True:False" }, new[] { "tapMoveToggle", "autoClearToggle", "autoFaceupToggle" }.Select(n => shown(toggle(n))));
 
 			// The next launch loads what the window wrote.
 			Launch();

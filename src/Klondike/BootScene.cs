@@ -16,6 +16,7 @@ namespace Klondike
 			DontDestroyOnLoad(gameObject);
 			SaveManager.SharedInstance.Load();
 			AudioManager.SharedInstance.Initialize(SaveManager.config.se, SaveManager.config.bgm);
+			VoiceManager.SharedInstance.setVoiceVolume(SaveManager.config.voice);
 			ReviewReminderProxy.SharedInstance.EnsureDefinitions();
 		}
 

@@ -177,6 +177,13 @@ namespace Klondike
 
 			// Keeps the stock drawn above the spaces created after it.
 			stock.transform.SetAsLastSibling();
+
+			// The carrot bonus is offered once a day.
+			if (SaveManager.status.carrotBonusDay < System.DateTime.Today) {
+				var dialog = carrotBonusDialog.Copy();
+				dialog.transform.SetParent(transform.parent);
+				dialog.transform.Init();
+			}
 		}
         protected override float CalcCardWidth()
 		{

@@ -59,11 +59,10 @@ namespace Klondike {
             });
 
             tapMoveToggle.value = SaveManager.config.tap_move;
-            // Toggle changes update config but are not saved here; they persist only when a later
-            // save runs.
             tapMoveToggle.onChangeValue = ( yes ) => {
                 PlayToggleSE ();
                 SaveManager.config.tap_move = yes;
+                SaveManager.SharedInstance.Save ();
             };
             // Init follows value and onChangeValue, so the toggle starts from the saved state with
             // its handler in place.
@@ -73,6 +72,7 @@ namespace Klondike {
             autoClearToggle.onChangeValue = ( yes ) => {
                 PlayToggleSE ();
                 SaveManager.config.auto_clear_if_normalized = yes;
+                SaveManager.SharedInstance.Save ();
             };
             autoClearToggle.Init ();
 
@@ -80,6 +80,7 @@ namespace Klondike {
             autoFaceupToggle.onChangeValue = ( yes ) => {
                 PlayToggleSE ();
                 SaveManager.config.auto_faceup_tableau = yes;
+                SaveManager.SharedInstance.Save ();
             };
             autoFaceupToggle.Init ();
 

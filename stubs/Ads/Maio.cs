@@ -13,6 +13,8 @@ public static class Maio
 
 	static bool started;
 
+	static Maio() { Engine.Restarted += () => { OnFinishedAd = null; OnClosedAd = null; OnFailed = null; started = false; }; }
+
 	public static void Start(string mediaId) { Debug.Log("maio: Start " + mediaId); started = true; }
 	public static bool CanShow() { return started; }
 	public static void Show()

@@ -41,6 +41,8 @@ public class AndroidInAppPurchaseManager
 	public static event Action<BillingResult> ActionProductPurchased, ActionBillingSetupFinished, ActionRetrieveProducsFinished;
 
 	public static readonly AndroidInAppPurchaseManager Client = new AndroidInAppPurchaseManager();
+
+	static AndroidInAppPurchaseManager() { Engine.Restarted += () => ActionProductPurchased = ActionBillingSetupFinished = ActionRetrieveProducsFinished = null; }
 	public AndroidInventory Inventory { get; } = new AndroidInventory();
 
 	public void Connect()

@@ -25,6 +25,9 @@ namespace UnityEngine
 		internal static bool buildingAsset;
 		static string pendingScene;
 
+		/// <summary>Raised by Reset: the native SDKs' stand-ins lose what the old process gave them.</summary>
+		internal static event Action Restarted;
+
 		/// <summary>The pointer position the device reports (Input.mousePosition).</summary>
 		public static Vector3 mousePosition;
 
@@ -93,11 +96,11 @@ namespace UnityEngine
 		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
 		public static void Quit() { Broadcast("OnApplicationQuit", null); }
 
-		/// <summary>Destroys every object and clears every registry; PlayerPrefs are kept.</summary>
+		/// <summary>Drops every object and clears every registry; PlayerPrefs are kept.</summary>
 		public static void Reset()
 		{
-			foreach (var go in roots.AsEnumerable().Reverse().ToArray()) DestroyNow(go);
-			foreach (var go in objects.ToArray()) go.destroyed = true;
+			// A killed app runs none of its objects' callbacks.
+			foreach (var go in objects.ToArray()) MarkDestroyed(go);
 			objects.Clear(); roots.Clear(); coroutines.Clear(); pendingDestroy.Clear(); ticks.Clear();
 			while (posted.TryDequeue(out _)) { }
 			scenes.Clear(); resources.Clear(); queuedKeys.Clear(); keysDown.Clear();
@@ -106,6 +109,7 @@ namespace UnityEngine
 			pendingScene = null;
 			buildingAsset = false;
 			Time.Reset();
+			if (Restarted != null) Restarted();
 		}
 
 		// ---- object registry and lifecycle ----
