@@ -141,6 +141,8 @@ namespace Klondike.Tests
 			var title = Title(4, () => SaveManager.design.UnlockWallpaper("bg_2_normal"));
 			var items = Wallpapers(OpenPack(title));
 			Assert.Equal(new[] { true, false, false }, items.Take(3).Select(Framed));
+			// Each picture, loaded, stops its item's spinner.
+			Assert.All(items, i => Assert.False(Host.Child(i, "spinner").GetComponent<Image>().enabled));
 
 			Host.Click(items[1], "selectButton");
 			Assert.Equal("bg_2_normal", Saved().currentWallpaper.Value);

@@ -308,27 +308,23 @@ namespace Klondike.Tests
 		}
 
 		/// <summary>
-		/// A table arranged through the model's own API and saved as a suspended game (with its game data), so
-		/// that the start boots into the game scene and the view is built from it.
+		/// A game of that level started and paused as a player does (the game saves its table and game data),
+		/// its saved table then replaced by one arranged through the model's own API, so that the start boots
+		/// into the game scene and the view is built from it.
 		/// </summary>
 		static Main Resume(int level, float time, Action<Playtable> arrange)
 		{
-			PlayerPrefs.DeleteAll();
-			UnityEngine.Random.InitState(1);
-			PlayerPrefs.SetInt("game_level", level);
-			// Not a first play: no how-to window (and none of its interstitials).
-			PlayerPrefs.SetString(Constants.ShowedFristHowToPlayKey, "true");
 			var table = new Playtable { deck = new KlondikeDeckGenerator().Generate(), time = time };
 			arrange(table);
 			var placed = table.LoadAllCard();
 			table.stock.Set(table.deck.All.Where(c => !placed.Contains(c)));
-			Host.Start(() =>
-			{
-				PrefsSerialize.Save(Keystore.table_data, table);
-				var collector = CachedSingletonMonoBehaviour<PlayerDataCollector>.SharedInstance;
-				collector.CreateGameData();
-				collector.SaveGameData();
-			});
+			NewGame(level, 1);
+			Engine.Pause(true);
+			PrefsSerialize.Save(Keystore.table_data, table);
+			// Not a first play: no how-to window (and none of its interstitials).
+			PlayerPrefs.SetString(Constants.ShowedFristHowToPlayKey, "true");
+			UnityEngine.Random.InitState(1);
+			Host.Start();
 			Assert.Equal("game", Application.loadedLevelName);
 			Until(() => Host.Main != null && State(Host.Main) is PlayState);
 			return Host.Main;

@@ -1,4 +1,4 @@
-// Stand-in for the maio video ad SDK: after Start a video is ready at once; a shown video plays, then reports finished and closed.
+// Stand-in for the maio video ad SDK: after Start a video is ready at once; a shown video plays, then reports finished.
 using System;
 using UnityEngine;
 
@@ -8,12 +8,11 @@ public static class Maio
 
 	// zoneId, playtime in seconds, skipped, reward parameter
 	public static event Action<string, int, bool, string> OnFinishedAd;
-	public static event Action<string> OnClosedAd;
 	public static event Action<string, FailReason> OnFailed;
 
 	static bool started;
 
-	static Maio() { Engine.Restarted += () => { OnFinishedAd = null; OnClosedAd = null; OnFailed = null; started = false; }; }
+	static Maio() { Engine.Restarted += () => { OnFinishedAd = null; OnFailed = null; started = false; }; }
 
 	public static void Start(string mediaId) { Debug.Log("maio: Start " + mediaId); started = true; }
 	public static bool CanShow() { return started; }
@@ -28,7 +27,6 @@ public static class Maio
 		VideoPlayback.Play(() =>
 		{
 			if (OnFinishedAd != null) OnFinishedAd("", (int)VideoPlayback.Length, false, "");
-			if (OnClosedAd != null) OnClosedAd("");
 		});
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AssetBundleManager sample (namespace AssetBundles): no bundles exist, so a load answers at once
+// Stand-in for Unity's AssetBundleManager sample (namespace AssetBundles): no bundles exist, so a load answers in the next frame
 // with a blank placeholder named after the asset (an AudioClip from the "sounds" bundle, else a Texture2D).
 using System.Collections;
 using UnityEngine;
@@ -10,13 +10,14 @@ namespace AssetBundles
 		public static string GetPlatformName() { return "Android"; }
 	}
 
-	// Yieldable from a coroutine; it is done as soon as it is made.
+	// Yieldable from a coroutine; as a real load, it is done no earlier than the frame after it was asked.
 	public class AssetBundleLoadAssetOperation : IEnumerator
 	{
 		readonly Object asset;
+		readonly int frame = Time.frameCount;
 		internal AssetBundleLoadAssetOperation(Object asset) { this.asset = asset; }
 
-		public bool IsDone() { return true; }
+		public bool IsDone() { return Time.frameCount > frame; }
 		public T GetAsset<T>() where T : Object { return asset as T; }
 
 		public object Current { get { return null; } }

@@ -231,7 +231,7 @@ namespace UniRx
         public static IObservable<T> FromCoroutine<T>(Func<IObserver<T>, IEnumerator> coroutine) => (Rx.Create<T>(o =>
         {
             var cancel = new BooleanDisposable();
-            MainThreadDispatcher.Instance.StartCoroutine(RunCoroutine(coroutine(o), o, cancel));
+            MainThreadDispatcher.Instance.StartCoroutine(RunCoroutine(coroutine, o, cancel));
             return cancel;
         })).Wrap();
 
@@ -243,13 +243,17 @@ namespace UniRx
             o.OnNext(Unit.Default);
         }
 
-        static IEnumerator RunCoroutine<T>(IEnumerator body, IObserver<T> o, BooleanDisposable cancel)
+        // The coroutine's own exception goes to OnError; one thrown by a subscriber goes on to the engine,
+        // which logs it as uncaught.
+        static IEnumerator RunCoroutine<T>(Func<IObserver<T>, IEnumerator> coroutine, IObserver<T> o, BooleanDisposable cancel)
         {
+            bool inSubscriber = false;
+            var body = coroutine(System.Reactive.Observer.Create<T>(x => { inSubscriber = true; o.OnNext(x); inSubscriber = false; }, o.OnError, o.OnCompleted));
             while (!cancel.IsDisposed)
             {
                 bool more;
                 try { more = body.MoveNext(); }
-                catch (Exception e) { o.OnError(e); yield break; }
+                catch (Exception e) { if (inSubscriber) throw; o.OnError(e); yield break; }
                 if (!more) { o.OnCompleted(); yield break; }
                 yield return body.Current;
             }

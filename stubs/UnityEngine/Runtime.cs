@@ -12,19 +12,16 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float timeScale = 1f;
 
 		internal static void Advance(float seconds)
 		{
 			frameCount++;
-			unscaledDeltaTime = seconds;
 			unscaledTime += seconds;
-			deltaTime = seconds * timeScale;
+			deltaTime = seconds;
 			time += deltaTime;
 		}
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { time = deltaTime = unscaledTime = 0; frameCount = 0; }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -62,14 +59,12 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "klondike-persistent");
 		public static string streamingAssetsPath = "jar:file:///android_asset";
-		/// <summary>The URLs the app asked the device to open.</summary>
-		public static readonly List<string> openedURLs = new List<string>();
 		internal static readonly List<string> sceneNames = new List<string>();
 
 		public static string loadedLevelName { get; internal set; }
 		public static int loadedLevel { get { return sceneNames.IndexOf(loadedLevelName); } }
 		public static void LoadLevel(string name) { Engine.LoadScene(name); }
-		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void Quit() { Debug.Log("Application.Quit"); Engine.Quit(); }
 	}
 
