@@ -43,6 +43,7 @@ public class AndroidInAppPurchaseManager
 	public static readonly AndroidInAppPurchaseManager Client = new AndroidInAppPurchaseManager();
 
 	static AndroidInAppPurchaseManager() { Engine.Restarted += () => ActionProductPurchased = ActionBillingSetupFinished = ActionRetrieveProducsFinished = null; }
+
 	public AndroidInventory Inventory { get; } = new AndroidInventory();
 
 	public void Connect()

@@ -11,6 +11,8 @@ public abstract class NativeDialog
 	public static readonly List<NativeDialog> Open = new List<NativeDialog>();
 	public static NativeDialog Last { get { return Open.Count > 0 ? Open[Open.Count - 1] : null; } }
 
+	static NativeDialog() { Engine.Restarted += Open.Clear; }
+
 	public string title, message;
 	public string[] buttons;
 
