@@ -208,9 +208,9 @@ namespace Klondike.Tests
 			Assert.InRange(timer.RecoveryTimeLeft.Value.TotalMinutes, 179, 180);
 			Assert.Equal(carrots, SaveManager.status.Carrots.Value);
 
-			// Next launch (how-to seen, the timer stopped): a game start offers the free roulette for a video,
-			// and no carrot bonus the same day.
-			Launch();
+			// Next launch (how-to seen, the timer stopped) on a day whose bonus is unused: a game start offers the
+			// free roulette for a video and no carrot bonus beside it; the roulette's video adds no carrots.
+			Launch(() => SaveManager.status.carrotBonusDay = DateTime.Today.AddDays(-1));
 			main = Play("normalButton", 6);
 			Assert.Null(Object.FindObjectOfType<CarrotBonusDialog>());
 			timer = Timer.Find("ItemRouletteTimer");
@@ -226,12 +226,11 @@ namespace Klondike.Tests
 			Assert.True(roulette == null);
 			Assert.True(dialog == null);
 			AssertPrizeOnTable(main, prize);
+			Assert.Equal(carrots, SaveManager.status.Carrots.Value);
 
-			// On another day the bonus is offered again; closing it marks the day and adds nothing.
-			Launch(() => SaveManager.status.carrotBonusDay = DateTime.Today.AddDays(-1));
-			main = Play("normalButton", 7);
+			// A later game that day offers the bonus; closing it marks the day and adds nothing.
+			main = NewDeal(main);
 			bonus = Object.FindObjectOfType<CarrotBonusDialog>();
-			carrots = SaveManager.status.Carrots.Value;
 			Host.Click(bonus, "closeButton");
 			Run(0.1f);
 			Assert.True(bonus == null);

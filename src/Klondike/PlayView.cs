@@ -178,8 +178,8 @@ namespace Klondike
 			// Keeps the stock drawn above the spaces created after it.
 			stock.transform.SetAsLastSibling();
 
-			// The carrot bonus is offered once a day.
-			if (SaveManager.status.carrotBonusDay < System.DateTime.Today) {
+			// The carrot bonus is offered once a day, not beside the free roulette dialog (one video would pay both).
+			if (SaveManager.status.carrotBonusDay < System.DateTime.Today && FreeItemRouletteDialog.Instance == null) {
 				var dialog = carrotBonusDialog.Copy();
 				dialog.transform.SetParent(transform.parent);
 				dialog.transform.Init();
