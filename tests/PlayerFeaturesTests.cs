@@ -236,6 +236,9 @@ namespace Klondike.Tests
 			Assert.True(bonus == null);
 			Assert.Equal(carrots, SaveManager.status.Carrots.Value);
 			Assert.Equal(DateTime.Today, SaveManager.status.carrotBonusDay);
+			// Once the day is marked, the next game that day offers none.
+			NewDeal(main);
+			Assert.Null(Object.FindObjectOfType<CarrotBonusDialog>());
 		}
 
 		[Fact]
