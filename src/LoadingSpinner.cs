@@ -14,7 +14,7 @@ public class LoadingSpinner : MonoBehaviour {
         disposable = Observable.EveryUpdate()
             .Subscribe(_ => {
                 image.transform.Rotate(-Vector3.forward * Time.deltaTime * 50f);
-            });
+            }).AddTo(this);
     }
 
     public void StopSpinner() {

@@ -49,8 +49,8 @@ public class PatternFlashingLights : MonoBehaviour
             }
             time = playWaitTime;
         }
-        // Starts a new coroutine when the run is over, so the pattern loops; Stop only halts the
-        // first coroutine that was started.
-        StartCoroutine("PlayPattern");
+        // Starts a new coroutine when the run is over, so the pattern loops; Stop halts the
+        // latest one.
+        coroutine = StartCoroutine("PlayPattern");
     }
 }

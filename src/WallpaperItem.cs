@@ -57,6 +57,7 @@ public class WallpaperItem : MonoBehaviour
 	private GameObject unlockEffect;
 
 	private Subject<int> SelectSubject = new Subject<int>();
+	private IDisposable unlockClick;
 
 	private int voiceIndex;
 
@@ -167,7 +168,9 @@ public class WallpaperItem : MonoBehaviour
 	{
 		unlockButton.gameObject.SetActive(true);
 
-		unlockButton
+		// A later call replaces the earlier click handler, so one tap unlocks once.
+		if (unlockClick != null) unlockClick.Dispose();
+		unlockClick = unlockButton
 			.OnClickAsObservable()
 			.Subscribe(_ =>
 			{

@@ -57,7 +57,7 @@ public class WallpaperSelectionWindow : MonoBehaviour
 				{
 					item.ItemSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
 					item.StopSpinner();
-				});
+				}).AddTo(gameObject);
 		}
 	}
 

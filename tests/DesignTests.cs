@@ -250,6 +250,8 @@ namespace Klondike.Tests
 			Host.Wait(0.1f);
 			Assert.True(window == null);
 			Assert.Equal("bg_1_normal", Sprite(pack, "currentWallpaperSprite").texture.name);
+			// The title music, from the sound bundle, is found after the wallpapers' loads.
+			Assert.True(AudioManager.SharedInstance.IsPlaying(Keystore.bgm_title));
 			Assert.Null(NativeDialog.Last);
 			Assert.Null(Object.FindObjectOfType<WaitingWindow>());
 		}

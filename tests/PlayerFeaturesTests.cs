@@ -217,9 +217,12 @@ namespace Klondike.Tests
 			Assert.True(HowtoWindow.Instance == null);
 			var dialog = FreeItemRouletteDialog.Instance;
 			Assert.True(dialog != null);
+			// A second press before the end still opens one roulette, on the table.
+			Host.Click(dialog, "okButton");
 			Host.Click(dialog, "okButton");
 			Until(() => Object.FindObjectOfType<ItemRoulette>() != null);
-			roulette = Object.FindObjectOfType<ItemRoulette>();
+			roulette = Object.FindObjectsOfType<ItemRoulette>().Single();
+			Assert.Same(main.uiTable.transform, roulette.transform.parent);
 			Assert.False(timer.IsStop);
 			prize = SpinToTheEnd(roulette, 19);
 			Run(2.2f);

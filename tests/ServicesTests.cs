@@ -31,6 +31,7 @@ namespace Klondike.Tests
 		{
 			Application.logMessageReceived -= OnLog;
 			Application.systemLanguage = SystemLanguage.English;
+			Application.platform = RuntimePlatform.Android;
 		}
 
 		void OnLog(string text, string stack, LogType type) { log.Add(text); }
@@ -149,7 +150,10 @@ namespace Klondike.Tests
 		{
 			PlayerPrefs.DeleteAll();
 			Random.InitState(4);
+			// On iOS, Unity Ads starts with the iOS game ID.
+			Application.platform = RuntimePlatform.IPhonePlayer;
 			Boot();
+			Assert.Contains("Unity Ads: Initialize unityads_ios", log);
 			Assert.True(Host.WaitUntil(() => AudioManager.SharedInstance.IsPlaying(Keystore.bgm_title)));
 			var bgm = Bgm();
 			float full = bgm.source.volume;

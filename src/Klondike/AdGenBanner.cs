@@ -22,14 +22,13 @@ namespace Klondike
         private RectangleLocation location;
 
         /// <summary>
-        /// These flags are static, so they are shared between the banner and the rectangle
-        /// instances. A rectangle's ADGReceiveAd also checks and changes state that InitRectangle
-        /// reset.
+        /// The static flags are shared between the banner and the rectangle instances; each
+        /// rectangle keeps its own received flag, which InitRectangle resets.
         /// </summary>
         private static bool rerollRectangleOnce = false;
         private static bool rerollBannerOnce = false;
         private static bool adBannerReceived = false;
-        private static bool adRectangleReceived = false;
+        private bool adRectangleReceived = false;
 
         /// <summary>
         /// base.Show is called first so a load that finishes later still shows the ad.
@@ -89,8 +88,6 @@ namespace Klondike
         public override void Init(string bannerId, BannerAdSize type, BannerAdPosition position)
         {
             Hide();
-            // Resets only the banner flag, even when a rectangle is being set up.
-            adBannerReceived = false;
             _bannerType = type;
             string vert;
             if (position == BannerAdPosition.Top)
@@ -110,6 +107,7 @@ namespace Klondike
                 ADGUnitySDK.Vertical = vert;
                 ADGUnitySDK.MessageObjName = gameObject.name;
                 rerollBannerOnce = false;
+                adBannerReceived = false;
                 ADGUnitySDK.initADG();
                 ADGUnitySDK.loadADG();
             }

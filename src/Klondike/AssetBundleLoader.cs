@@ -14,6 +14,7 @@ namespace Klondike
 		public static readonly string WallpaperBundleName = "wallpapers";
 		static readonly string SoundBundleName = "sounds";
 		AssetBundleLoadAssetOperation operation = null;
+		string streamingURL;
 
 		Dictionary<string, Texture2D> cachedStickers = new Dictionary<string, Texture2D>();
 
@@ -40,7 +41,8 @@ namespace Klondike
 
 			// Card and sound bundles load from StreamingAssets under a folder named for the
 			// platform.
-			AssetBundleManager.BaseDownloadingURL = Application.streamingAssetsPath + platform;
+			streamingURL = Application.streamingAssetsPath + platform;
+			AssetBundleManager.BaseDownloadingURL = streamingURL;
 			operation = AssetBundleManager.Initialize();
 		}
 
@@ -50,6 +52,7 @@ namespace Klondike
 		/// <param name="assetName">Asset name.</param>
 		public IObservable<Texture2D> LoadCardsAsset(string assetName)
 		{
+			AssetBundleManager.BaseDownloadingURL = streamingURL;
 			return Observable.FromCoroutine<Texture2D>(
 				(observer) => LoadAsset<Texture2D>(CardBundleName, assetName, observer)
 			).Do(tex => CachedCard = tex);
@@ -57,8 +60,8 @@ namespace Klondike
 
 		public IObservable<Texture2D> LoadWallpapersAsset(string assetName)
 		{
-			// This changes the shared base URL for good, so card or sound bundles loaded later
-			// also look in persistentDataPath.
+			// The downloaded wallpaper bundle is in persistentDataPath; cards and sounds set the
+			// StreamingAssets URL back.
 			AssetBundleManager.BaseDownloadingURL = "file://" + Application.persistentDataPath + "/";
 			return Observable.FromCoroutine<Texture2D>(
 				(observer) => LoadAsset<Texture2D>(WallpaperBundleName, assetName, observer)
@@ -68,6 +71,7 @@ namespace Klondike
 
 		public IObservable<AudioClip> LoadSoundsAsset(string assetName)
 		{
+			AssetBundleManager.BaseDownloadingURL = streamingURL;
 			return Observable.FromCoroutine<AudioClip>(
 				(observer) => LoadAsset<AudioClip>(SoundBundleName, assetName, observer)
 			);

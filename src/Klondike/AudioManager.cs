@@ -105,8 +105,10 @@ namespace Klondike {
 				}
 				return;
 			}
-      // Unlike PlayBGM, this takes the clip from the local clips array and does not stop an
-      // existing bgmObject.
+      // Unlike PlayBGM, this takes the clip from the local clips array.
+      if (bgmObject) {
+        this.StopBGM();
+      }
       bgmObject = CreateAudioObject(GetClip(name));
       bgmObject.Fadein(master_volum * this._bgmVolume * volume, callback);
     }

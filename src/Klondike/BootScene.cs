@@ -22,7 +22,12 @@ namespace Klondike
 
 		IEnumerator Start()
 		{
-			// The card views take the chosen card design from the cache when a table is built.
+			// The card views take the chosen card design from the cache when a table is built; the
+			// bundles load once the loader has initialized.
+			while (!AssetBundleLoader.SharedInstance.InitDone)
+			{
+				yield return null;
+			}
 			yield return AssetBundleLoader.SharedInstance.LoadCardsAsset(SaveManager.design.currentCard.Value).First().ToYieldInstruction();
 			// The first scene opens once the remote settings are in and the login check, which waits for
 			// the network, has run.

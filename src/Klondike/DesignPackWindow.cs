@@ -107,9 +107,10 @@ namespace Klondike
 						{
 							SaveManager.status.hasDownloadedBundle = true;
 							CachedSingletonMonoBehaviour<AssetBundleLoader>.SharedInstance.CachedWallpaper = tex;
-							// int.Parse throws if the version string is not an integer, which
-							// would happen after the flag and cache were already set.
-							SaveManager.status.assetBundleVersion = int.Parse(CachedSingletonMonoBehaviour<DatastoreManager>.SharedInstance.AdData.asset_bundle_version);
+							// A missing or malformed version string leaves the saved version as it was.
+							int version;
+							if (int.TryParse(CachedSingletonMonoBehaviour<DatastoreManager>.SharedInstance.AdData.asset_bundle_version, out version))
+								SaveManager.status.assetBundleVersion = version;
 							SetWallpaperSprite();
 							Destroy(window.gameObject);
 						});

@@ -18,6 +18,7 @@ namespace Klondike
 
         private Timer itemRouletteTimer;
         private Main main;
+        private System.IDisposable videoCompleted;
 
         public static FreeItemRouletteDialog Create(GameObject prefab, Transform parent)
         {
@@ -47,9 +48,11 @@ namespace Klondike
         void OnOkButtonClicked()
         {
             AudioManager.SharedInstance.PlaySE(Keystore.se_button);
-            // Each OK press adds another subscription, so one finished ad can start the roulette
-            // more than once.
-            AdController.SharedInstance.videoAd.CompletedAsObservable()
+            // A later OK press replaces the wait of an earlier one, so one finished ad starts the
+            // roulette once.
+            if (videoCompleted != null) videoCompleted.Dispose();
+            videoCompleted = AdController.SharedInstance.videoAd.CompletedAsObservable()
+                .First()
                 .Subscribe(_ => ShowRoulette())
                 .AddTo(gameObject);
             AdController.SharedInstance.ShowVideoAd();

@@ -30,9 +30,8 @@ namespace Klondike {
             // PlayerPrefs holds no bool, so true and false are stored as 1 and 0.
             PlayerPrefs.SetInt("showWebViewOnceADay", uniWebViewConfig.showWebViewOnceADay ? 1 : 0);
             
-            // Saved with the current culture's ToString; loading parses with the same culture, so
-            // a change of device culture between save and load can make Parse throw.
-            string s = uniWebViewConfig.lastWebViewOpenedTime.ToString();
+            // Saved and parsed in the invariant culture, whatever the device culture is.
+            string s = uniWebViewConfig.lastWebViewOpenedTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             PlayerPrefs.SetString("lastWebViewOpenedTime", s);
         }
@@ -44,8 +43,8 @@ namespace Klondike {
 
             // Without a saved time it falls back to DateTime.MinValue, so any current time is
             // later than the last opening.
-            var s = PlayerPrefs.GetString ("lastWebViewOpenedTime", DateTime.MinValue.ToString());
-            uniWebViewConfig.lastWebViewOpenedTime = DateTime.Parse (s);
+            var s = PlayerPrefs.GetString ("lastWebViewOpenedTime", DateTime.MinValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            uniWebViewConfig.lastWebViewOpenedTime = DateTime.Parse (s, System.Globalization.CultureInfo.InvariantCulture);
         }
 
     }

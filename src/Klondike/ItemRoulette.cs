@@ -54,6 +54,7 @@ namespace Klondike
         public static ItemRoulette Create(GameObject itemRoulettePrefab, Transform parent, Vector3 position, Vector3 scale, bool isFree = false)
         {
             var go = Instantiate(itemRoulettePrefab);
+            go.transform.SetParent(parent);
             go.transform.SetAsLastSibling();
             go.transform.localPosition = position;
             go.transform.localScale = scale;

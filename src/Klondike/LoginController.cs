@@ -127,9 +127,10 @@ namespace Klondike
             // ここから先は、スタンプカードの取得判定
             var day  = SaveManager.status.loginDays % 7;
             // 7日目の報酬を受け取れないのでね
-            if (day == 0 && SaveManager.status.showedStamp != 6)
+            if (day == 0)
             {
-                shouldShowStampCard.Value = true;
+                if (SaveManager.status.showedStamp != 6)
+                    shouldShowStampCard.Value = true;
 
                 return;
             }

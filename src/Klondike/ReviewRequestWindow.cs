@@ -132,6 +132,13 @@ namespace Klondike
 				}
 			};
         }
+        #else
+
+        // No review popup on other platforms: the request ends as a reminder for later.
+        private static void ShowPlatformDependantRatePopup(ReviewRequestContext context)
+        {
+            OnActionTaken(UserResponse.Remind);
+        }
         #endif
     }
 }

@@ -27,6 +27,7 @@ namespace Klondike
         public static StampWindow Create(GameObject prefab, Transform parent)
         {
             var go = Instantiate(prefab);
+            go.transform.SetParent(parent);
             go.transform.SetSiblingIndex(1000);
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = Vector3.zero;

@@ -46,18 +46,20 @@ namespace Klondike {
         OnFailed();
       }).AddTo(this);
 
-      // Only the Android game ID is passed to the initializer, on every platform.
-      Advertisement.Initialize(unityAdsAndroidGameID);
+      // Each platform initializes with its own game ID.
+      Advertisement.Initialize(Application.platform == RuntimePlatform.IPhonePlayer ? unityAdsIOSGameID : unityAdsAndroidGameID);
     }
 
     public void ShowUnityAds() {
 
-      if (!Advertisement.isInitialized || Advertisement.IsReady("rewardedVideo")) {
+      if (Advertisement.isInitialized && Advertisement.IsReady("rewardedVideo")) {
         var options = new ShowOptions {
           resultCallback = HandleShowResult,
         };
 
         Advertisement.Show("rewardedVideo", options);
+      } else {
+        OnFailed();
       }
     }
 
@@ -68,10 +70,10 @@ namespace Klondike {
           Debug.Log("The ad was successfully shown.");
           OnCompleted();
           break;
-        // A skip raises neither completed nor failed, so the music muted before the show stays
-        // muted.
+        // A skip earns nothing: it is reported as failed, which unmutes the music.
         case ShowResult.Skipped:
           Debug.Log("The ad was skipped before reaching the end.");
+          OnFailed();
           break;
         case ShowResult.Failed:
           Debug.LogError("The ad failed to be shown.");

@@ -1,5 +1,7 @@
 // Stand-in for Unity's AssetBundleManager sample (namespace AssetBundles): no bundles exist, so a load answers in the next frame
-// with a blank placeholder named after the asset (an AudioClip from the "sounds" bundle, else a Texture2D).
+// with a blank placeholder named after the asset (an AudioClip from the "sounds" bundle, else a Texture2D). The build ships the
+// card and sound bundles in StreamingAssets and downloads the others: a bundle asked for at another base URL is not found, and
+// its load gives no asset.
 using System.Collections;
 using UnityEngine;
 
@@ -39,7 +41,9 @@ namespace AssetBundles
 		{
 			Debug.Log("AssetBundleManager: " + assetName + " from " + BaseDownloadingURL + bundleName + " is a blank placeholder");
 			Object asset;
-			if (bundleName == "sounds")
+			if (BaseDownloadingURL.StartsWith(Application.streamingAssetsPath) != (bundleName == "cards" || bundleName == "sounds"))
+				asset = null;
+			else if (bundleName == "sounds")
 				asset = AudioClip.Create(assetName, 44100, 1, 44100, false);
 			else if (bundleName == "cards")
 				asset = new Texture2D(100, 150) { name = assetName }; // card-shaped, as the card views size themselves from it
