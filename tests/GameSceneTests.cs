@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -28,6 +29,7 @@ namespace Klondike.Tests
 			Assert.Equal(24, t.stock.m_cards.Count);
 			Assert.All(t.stock.m_cards, c => Assert.Equal(Card.STATE.BACK, c.State));
 			Assert.Equal(52, t.LoadAllCard().Select(c => c.ID).Distinct().Count());
+			Host.Wait(0.5f);
 			AssertViews(main);
 		}
 
@@ -79,10 +81,14 @@ namespace Klondike.Tests
 		[Fact]
 		public void DragMovesARunOntoAColumnThatTakesItAndSendsARefusedDropBack()
 		{
-			var main = Resume(0, 0f, TableA);
+			var main = Resume(0, 0f, t => { TableA(t); Put(t, t.tableaus[5], "H3"); });
 			var t = main.table;
 
-			Host.Drag(V(Find(t, "H4")), View(t.tableaus[4]));
+			// On a smaller screen the pointer's pixels are not world units; the drop still finds the column.
+			Screen.width = 720;
+			Screen.height = 1280;
+			try { Host.Drag(V(Find(t, "H4")), View(t.tableaus[4])); }
+			finally { Screen.width = 1080; Screen.height = 1920; }
 			Host.Wait(0.5f);
 			Assert.Equal("-C10 S5 H4 S3", Names(t.tableaus[4]));
 			Assert.Equal("D10", Names(t.tableaus[3]));
@@ -96,6 +102,21 @@ namespace Klondike.Tests
 			Assert.Equal(before, Snap(t));
 			Assert.Equal(home, c5.transform.localPosition);
 			AssertViews(main);
+
+			// The two under the three on its foundation does not drag; with the three taken back, it does.
+			Host.Tap(V(Find(t, "H2")));
+			Host.Wait(0.5f);
+			Host.Tap(V(Find(t, "H3")));
+			Host.Wait(0.5f);
+			var two = V(Find(t, "H2"));
+			Host.Drag(two, View(t.tableaus[1]));
+			Host.Wait(0.5f);
+			Assert.Equal("HA H2 H3", Names(t.foundations[1]));
+			Host.Click(main.uiTable, "undoButton");
+			Host.Wait(0.5f);
+			Host.Drag(two, View(t.tableaus[1]));
+			Host.Wait(0.5f);
+			Assert.Equal("C3 H2", Names(t.tableaus[1]));
 		}
 
 		[Fact]
@@ -253,6 +274,7 @@ namespace Klondike.Tests
 			Assert.Equal(1, SaveManager.playerData.playedGame[0]);
 			Assert.Equal(24, Host.Main.table.stock.m_cards.Count);
 			Assert.NotEqual(table, Snap(Host.Main.table));
+			Host.Wait(0.5f);
 			Assert.Single(Object.FindObjectsOfType<PlayView>());
 			AssertViews(Host.Main);
 		}
@@ -384,6 +406,10 @@ namespace Klondike.Tests
 				{
 					Assert.Same(view.transform, u.transform.parent);
 					Assert.Equal(u.Data.State == Card.STATE.BACK, u.IsBack);
+					// The face shows on a face-up card, the back on a face-down one.
+					var front = Host.Child(u, "front").GetComponent<Image>();
+					Assert.Equal(!u.IsBack, front.enabled && front.gameObject.activeSelf);
+					Assert.Equal(u.IsBack, Host.Child(u, "back").activeSelf);
 				});
 			}
 		}

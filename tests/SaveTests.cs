@@ -41,6 +41,15 @@ namespace Klondike.Tests
 			Assert.NotNull(loaded.ApplyTurnUpHistory());
 			loaded.TryRollbackMove((MoveCardProcess)loaded.PopCardProcessHistory());
 			Assert.Equal(start, Dump(loaded));
+
+			// A history entry of a kind this table does not rebuild is left out; the rest saves and undoes.
+			var data = t.ToHash();
+			((System.Collections.Hashtable[])data["history"])[2]["type"] = "UnknownProcess";
+			var other = new Playtable();
+			other.LoadHash(data);
+			Assert.Equal(t.mHistory.Where((p, i) => i != 2).Select(p => p.GetType()), other.mHistory.Select(p => p.GetType()));
+			Assert.True(PrefsSerialize.Save(Keystore.table_data, other));
+			Assert.IsType<StockPullProcess>(other.PopCardProcessHistory());
 		}
 
 		[Fact]

@@ -145,6 +145,10 @@ namespace Klondike
 
 		public void Close () {
 			AudioManager.SharedInstance.PlaySE(Keystore.se_button_back);
+			// No item can be used while the window closes.
+			searchButton.interactable = false;
+			aceToPileButton.interactable = false;
+			oneCardToPileButton.interactable = false;
 			var containerTween = new GoTweenConfig()
 				.scale(0.1f)
 				.setEaseType(GoEaseType.SineIn);

@@ -392,10 +392,10 @@ namespace Klondike {
 					p = OnLoadCustomProcess(type, dict["value"] as IDictionary);
 				}
 				
-				// A process that could not be loaded is logged but still appended, keeping the
-				// list the same length as the saved one.
+				// A process that could not be loaded is logged and left out of the history.
 				if (p == null) {
 					Debug.LogError("null process in history!");
+					continue;
 				}
 				
 				mHistory.Add(p);

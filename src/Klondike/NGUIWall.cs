@@ -168,6 +168,7 @@ namespace Klondike
             int needSpace = widgets.Length + 1;
 
             var line = AddCountLine(height, widgets.Length * spaceAvew + needSpace);
+            line.AddSpace(endSpace);
             foreach (var w in widgets)
             {
                 if (w == null)

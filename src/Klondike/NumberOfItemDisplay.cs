@@ -20,22 +20,21 @@ namespace Klondike
 
         void Start()
         {
-            // These subscriptions are not tied to this object and outlive it; the null checks
-            // guard the labels after they are destroyed.
+            // The subscriptions end with this object.
             SaveManager.status.NumberOfSearchItem
                 .Subscribe(v => {
                     if (ItemLabel1) ItemLabel1.text = v.ToString();
-                });
+                }).AddTo(this);
 
             SaveManager.status.NumberOfAceToPileItem
                 .Subscribe(v => {
                     if (ItemLabel2) ItemLabel2.text = v.ToString();
-                });
+                }).AddTo(this);
 
             SaveManager.status.NumberOfOneCardToPileItem
                 .Subscribe(v => {
                     if (ItemLabel3) ItemLabel3.text = v.ToString();
-                });
+                }).AddTo(this);
         }
     }
 }

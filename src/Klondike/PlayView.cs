@@ -254,7 +254,7 @@ namespace Klondike
 			NGUIWall wall = this.transform.CreateChild<NGUIWall> ();
 			wall.Initialize (Size);
 			wall.AddEmptyLine (130);
-			NGUIWallCountLine topLine = wall.AddCountLine (timerLabel.bgSprite.sprite.rect.y + MARGIN_LINE_Y*2, 3);
+			NGUIWallCountLine topLine = wall.AddCountLine (timerLabel.bgSprite.sprite.rect.height + MARGIN_LINE_Y*2, 3);
 			// Two empty cells push the timer into the last of the line's three cells.
 			topLine.AddSpace (2);
 			topLine.Add (new NGUIWall.Cell(1, timerLabel.gameObject));

@@ -226,7 +226,7 @@ namespace Klondike {
 			
 			var from = FindBelongSpace( uic );
 			// Touch is turned off before the hook runs, so a second press on this card cannot
-			// start another drag.
+			// start another drag; a refused start turns it back on.
 			uic.Touchable = false;
 			mDragStartSpace = from;
 			
@@ -238,7 +238,10 @@ namespace Klondike {
 			DraggingContainer.transform.localPosition = onPressCardLocalPosition;
 			
 			var can = OnTryDragStartUICard(uic, from);
-			if (!can) return false;
+			if (!can) {
+				uic.Touchable = true;
+				return false;
+			}
 			
 			Drag(DraggingContainer.transform);
 			return true;
@@ -268,8 +271,9 @@ namespace Klondike {
 		private void CheckHoverCardSpace() {
 			
 			// The ray starts 100 units in front of the dragged cards and runs forward through
-			// them, so the spaces behind are hit.
-			var hits = Physics.RaycastAll(mDraggingTarget.position.AddZ(-100), Vector3.forward, 100000f);
+			// them, so the spaces behind are hit; only card spaces count.
+			var hits = Physics.RaycastAll(mDraggingTarget.position.AddZ(-100), Vector3.forward, 100000f)
+				.Where(hit => hit.collider.tag == TAG_CARDSPACE && hit.collider.GetComponent<UICardSpace>() != null).ToArray();
 			
 			if (hits.IsEmpty()) {
 				if (prevHoverSpace != null) {
@@ -333,9 +337,8 @@ namespace Klondike {
 		#region raycastcall
 		private UICardSpace RaycastSearchUISpace() {
 			RaycastHit hit;
-			Vector3 mx = Input.mousePosition;
-			// The ray starts at the raw mouse pixel position, not the world point given by
-			// CursorPosition.
+			// The ray starts at the world point of the cursor on this table.
+			Vector3 mx = transform.TransformPoint(CursorPosition);
 			mx.z -= 10f;
 			
 			bool b = Physics.Raycast(mx, Vector3.forward, out hit);

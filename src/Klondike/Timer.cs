@@ -54,7 +54,7 @@ namespace Klondike
                         FinishTimer();
                     }
 
-                });
+                }).AddTo(this);
         }
         private void OnApplicationPause(bool pauseStatus)
         {

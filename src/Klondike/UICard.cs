@@ -197,9 +197,10 @@ namespace Klondike
 			if (duration == 0f)
 			{
 				obj.localEulerAngles = to;
-				// After an instant flip the face stays disabled until RefreshCardImage and a later
-				// flip enable it.
-				frontSprite.enabled = false;
+				// An instant flip shows the state's face at once.
+				frontSprite.enabled = State != Card.STATE.BACK;
+				frontSprite.gameObject.SetActive(State != Card.STATE.BACK);
+				backSprite.gameObject.SetActive(State == Card.STATE.BACK);
 			}
 			else
 			{
