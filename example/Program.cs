@@ -1,4 +1,4 @@
-// The scripted run of issue 5: a first launch, the title, a normal game, a few moves, undo, a pause and
+// The scripted run: a first launch, the title, a normal game, a few moves, undo, a pause and
 // a fresh start that resumes the table, and the way back to the title. Each numbered line is read from
 // the game's own state after the frames ran; the engine's log goes to stderr only for errors.
 using System;

@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 namespace Klondike.Tests
 {
 	/// <summary>
-	/// Issue 8 (PLAN jobs 16-18): card designs, wallpapers, purchases, the design pack window and the
+	/// Card designs, wallpapers, purchases, the design pack window and the
 	/// design roulette, on the title that Host builds. A roulette's prize rests on the random numbers:
 	/// seeding 1 just before it opens puts the design on area 1, and seeding 101 (or 100) just before
 	/// the swipe stops the wheel with area 1 under the indicator (or opposite it).

@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 namespace Klondike.Tests
 {
 	/// <summary>
-	/// Issue 4: the game scene as the program joins it (GameScene, Main, PlayView and the states), driven
+	/// The game scene as the program joins it (GameScene, Main, PlayView and the states), driven
 	/// through the host's scenes, prefabs and input.
 	/// </summary>
 	public class GameSceneTests

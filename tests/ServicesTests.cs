@@ -14,7 +14,7 @@ using InterstitialType = Klondike.DatastoreManager.InterstitialType;
 namespace Klondike.Tests
 {
 	/// <summary>
-	/// Issue 6: remote settings, ads, audio, texts, the review reminder and the reminders, each through
+	/// Remote settings, ads, audio, texts, the review reminder and the reminders, each through
 	/// the boot scene that Host.Start builds. The SDK stand-ins' log lines tell what an SDK was asked.
 	/// </summary>
 	public class ServicesTests : IDisposable
