@@ -42,10 +42,10 @@ namespace Klondike
 			CachedSingletonMonoBehaviour<PlayerDataCollector>.SharedInstance.SetDifficultyMode(PlayerPrefs.GetInt("game_level"));
 			CachedSingletonMonoBehaviour<PlayerDataCollector>.SharedInstance.CreateGameData();
 
-			// Three seconds on, on level 2 only, the aces are moved; the delay leaves the deal
+			// Three seconds on, on the easy level only, the aces are moved; the delay leaves the deal
 			// state time to run first.
 			Observable.Timer(TimeSpan.FromSeconds(3f)).Subscribe (_ => {
-				if(PlayerPrefs.GetInt("game_level") == 2)
+				if(PlayerPrefs.GetInt("game_level") == (int)Config.Level.Easy)
 				{
 					uiTable.MoveAceToSixCards();
 				}

@@ -22,7 +22,7 @@ namespace Klondike
 			// backing out there changes nothing.
 			var window = WaitingWindow.Create(waitingWindowPrefab, transform.parent.transform, true);
 			window.ObserveStartButton().First().Subscribe(_ => {
-				PlayerPrefs.SetInt("game_level", 2);
+				PlayerPrefs.SetInt("game_level", (int)Config.Level.Easy);
 				// Deletes the saved table so the game scene deals a new one at the chosen level.
 				PrefsSerialize.Delete(Keystore.table_data);
 				SceneLoader.Load("game");
@@ -33,7 +33,7 @@ namespace Klondike
 			FirebaseAnalytics.LogEvent("level", "action", "normal");
 			var window = WaitingWindow.Create(waitingWindowPrefab, transform.parent.transform, true);
 			window.ObserveStartButton().First().Subscribe(_ => {
-				PlayerPrefs.SetInt("game_level", 0);
+				PlayerPrefs.SetInt("game_level", (int)Config.Level.Normal);
 				PrefsSerialize.Delete(Keystore.table_data);
 				SceneLoader.Load("game");
 			}).AddTo(gameObject);
@@ -44,7 +44,7 @@ namespace Klondike
 			FirebaseAnalytics.LogEvent("level", "action", "hard");
 			var window = WaitingWindow.Create(waitingWindowPrefab, transform.parent.transform, true);
 			window.ObserveStartButton().First().Subscribe(_ => {
-				PlayerPrefs.SetInt("game_level", 1);
+				PlayerPrefs.SetInt("game_level", (int)Config.Level.Big);
 				PrefsSerialize.Delete(Keystore.table_data);
 				SceneLoader.Load("game");
 			}).AddTo(gameObject);

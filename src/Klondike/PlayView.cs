@@ -164,7 +164,7 @@ namespace Klondike
 			this.stockSpace.OnTakeCard().
 				Subscribe((Card c) => {
 					// ストックのエースがなくなったらエースマークを消す
-					if(1 == c.Rank && !data.HasAceCardOfStock()){
+					if(KlondikeDeckGenerator.card_rank_min == c.Rank && !data.HasAceCardOfStock()){
 						stock.HideAceMark();
 					}
 				}).AddTo(this);

@@ -85,13 +85,13 @@ namespace Klondike
     /// </summary>
     public void SetDifficultyMode(int difficulty){
       switch(difficulty){
-        case 0:
+        case (int)Config.Level.Normal:
           difficultyMode = DifficultyMode.normal;
           break;
-        case 1:
+        case (int)Config.Level.Big:
           difficultyMode = DifficultyMode.hard;
           break;
-        case 2:
+        case (int)Config.Level.Easy:
           difficultyMode = DifficultyMode.easy;
           break;
       }

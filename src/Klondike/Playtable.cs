@@ -153,7 +153,7 @@ namespace Klondike
 		public List<Card> AceCards() {
 			var list = new List<Card>();
 			foreach (var tableau in tableaus) {
-				list.AddRange (tableau.m_cards.FindAll(card => card.Rank == 1));
+				list.AddRange (tableau.m_cards.FindAll(card => card.Rank == KlondikeDeckGenerator.card_rank_min));
 			}
 			return list;
 		}
@@ -162,7 +162,7 @@ namespace Klondike
 		/// 山札の中にエースがあるかどうか
 		/// </summary>
 		public bool HasAceCardOfStock() {
-			return stock.m_cards.Exists(card => card.Rank == 1);
+			return stock.m_cards.Exists(card => card.Rank == KlondikeDeckGenerator.card_rank_min);
 		}
 
 		/// <summary>

@@ -44,9 +44,9 @@ namespace Klondike
 		string PlayMode {
 			// Any game_level other than 1 or 2, including unset, counts as normal.
 			get {
-				if (PlayerPrefs.GetInt("game_level") == 1) {
+				if (PlayerPrefs.GetInt("game_level") == (int)Config.Level.Big) {
 					return "hard";
-				} else if (PlayerPrefs.GetInt("game_level") == 2) {
+				} else if (PlayerPrefs.GetInt("game_level") == (int)Config.Level.Easy) {
 					return "easy";
 				} else {
 					return "normal";
@@ -126,12 +126,12 @@ namespace Klondike
 		void videoWindowShow(bool show)
 		{
 			// Normal keeps the sprites set in the scene; only easy and hard replace them.
-			if (PlayerPrefs.GetInt("game_level") == 2) {
+			if (PlayerPrefs.GetInt("game_level") == (int)Config.Level.Easy) {
 				cancelButton.sprite = easyCancelButtonSprite;
 				watchButton.sprite = easyWatchButtonSprite;
 				watchButtonText.sprite = easyWatchButtonTextSprite;
 				centerText.sprite = easyTextSprite;
-			} else if (PlayerPrefs.GetInt("game_level") == 1) {
+			} else if (PlayerPrefs.GetInt("game_level") == (int)Config.Level.Big) {
 				cancelButton.sprite = hardCancelButtonSprite;
 				watchButton.sprite = hardWatchButtonSprite;
 				watchButtonText.sprite = hardWatchButtonTextSprite;
@@ -206,12 +206,12 @@ namespace Klondike
 		ItemRewardWindow.RewardTypes GiveReward()
 		{
 			ItemRewardWindow.RewardTypes type;
-			if (PlayerPrefs.GetInt("game_level") == 1)
+			if (PlayerPrefs.GetInt("game_level") == (int)Config.Level.Big)
 			{
 				type = ItemRewardWindow.RewardTypes.Hard;
 				GiveOneDiamond();
 			}
-			else if (PlayerPrefs.GetInt("game_level") == 2)
+			else if (PlayerPrefs.GetInt("game_level") == (int)Config.Level.Easy)
 			{
 				type = ItemRewardWindow.RewardTypes.Easy;
 			}
@@ -229,12 +229,12 @@ namespace Klondike
 		ItemRewardWindow.RewardTypes GiveVideoReward()
 		{
 			ItemRewardWindow.RewardTypes type;
-			if (PlayerPrefs.GetInt("game_level") == 1)
+			if (PlayerPrefs.GetInt("game_level") == (int)Config.Level.Big)
 			{
 				type = ItemRewardWindow.RewardTypes.AdditionalHard;
 				GiveTwoDiamond();
 			}
-			else if (PlayerPrefs.GetInt("game_level") == 2)
+			else if (PlayerPrefs.GetInt("game_level") == (int)Config.Level.Easy)
 			{
 				type = ItemRewardWindow.RewardTypes.AdditionalEasy;
 				GiveOneCarrot();
