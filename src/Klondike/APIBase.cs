@@ -32,9 +32,7 @@ namespace Klondike
 
 		public static string MakeURL(string apiName, string key, string value)
 		{
-			string[] ka = new string[] { key };
-			string[] va = new string[] { value };
-			return MakeURL (apiName, ka, va);
+			return MakeURL (apiName, new string[] { key }, new string[] { value });
 		}
 
 		public static string MakeURL(string apiName, Dictionary<string, string> dict) {

@@ -21,7 +21,7 @@ namespace Klondike
       var hashtable = this.CreateHashSavableMembers();
       // Subclasses add extra entries here. UpdateWith is applied after the reflected members, so
       // it is the optional hash that ends up in the saved data when a name appears in both.
-      var optional = ToOptionalHash() as Hashtable;
+      var optional = ToOptionalHash();
       if(optional != null)
       {
         hashtable.UpdateWith(optional);
@@ -121,8 +121,6 @@ namespace Klondike
       var members = TypeUtility.FindMembersByAttribute<T>(target);
       foreach(var m in members)
       {
-        // The attribute found here is not used; the key is always the member name.
-        T attribute = m.GetCustomAttributes(true).Where(a => a is T).Select(a => (T)a).FirstOrDefault();
         yield return new AHSerializeInfo() { key = m.Name, memberInfo = m };
       }
     }

@@ -69,8 +69,7 @@ namespace Klondike
             CachedSingletonMonoBehaviour<AudioManager>.SharedInstance.PlaySE(Keystore.se_lottery_win);            
 
             // clearTextures needs at least 13 sprites or a late reward type throws out of range.
-            var texture = clearTextures[(int)Reward];
-            characterWidget.sprite = texture;
+            characterWidget.sprite = clearTextures[(int)Reward];
             characterWidget.SetNativeSize();
         }
 

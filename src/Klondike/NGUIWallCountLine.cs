@@ -34,7 +34,6 @@ namespace Klondike
         {
             float cellWidth = (Size.x / CellCount);
             float executionTargetWidth = 0;
-            float allUsedWidth = executionTargetWidth;
             float left = -(Size.x / 2); // 左端の位置
 
             foreach (var t in cells.Indexed())
@@ -50,14 +49,12 @@ namespace Klondike
                     continue;
                 }
                 cell.Obj.transform.localPosition = Vector3.zero.SetX(x);
-                float halfWidth = width * 1.5f;
+                float fitWidth = width * 1.5f;
                 if (cell is NGUIWall.WidgetCell)
                 {
                     var wCell = (NGUIWall.WidgetCell)cell;
-                    wCell.Fit(halfWidth, Size.y);
+                    wCell.Fit(fitWidth, Size.y);
                 }
-
-                allUsedWidth += halfWidth;
             }
         }
         #endregion

@@ -118,8 +118,6 @@ namespace Klondike
         /// exist before Replace lays them out and the stock is filled.
         /// </summary>
         public void Initialize(Main main){
-			float ratio = (float)Screen.height / (float)Screen.width;
-
             this.main = main;
             data = main.table;
 

@@ -372,7 +372,6 @@ namespace Klondike {
 			{
 				from.Remove(uic);
 				willMoveCard(uic);
-				var prevParent = uic.transform.parent;
 				// didMoveCard and the observable fire once per card, when that card's animation
 				// ends.
 				to.AnimateSet(uic, () => {

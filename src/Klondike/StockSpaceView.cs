@@ -76,7 +76,6 @@ namespace Klondike {
 			Vector2 labelSize = new Vector2 (CardSize.x, CardSize.y / 3.0f);
             countLabel.Resize(labelSize);
 			float offsetY = -30.0f;
-            float ratio = (float)Screen.height / (float)Screen.width;
 
 			// Places the label below the card, two label heights plus a card height plus 30 down.
 			countLabel.transform.localPosition = new Vector3 (0, -labelSize.y * 2 - CardSize.y + offsetY, 0);

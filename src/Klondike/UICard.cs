@@ -94,9 +94,7 @@ namespace Klondike
 
 			button = this.gameObject.GetComponent<Button>();
 
-			// The chosen card design name is read but never used here; the back texture always
-			// comes from the cached bundle card.
-			string cardName = SaveManager.design.currentCard.Value;
+			// The back texture always comes from the cached bundle card.
 
 			var cardTex = AssetBundleLoader.SharedInstance.CachedCard;
 			// Pivot at the bottom-left corner; the sprite covers the whole texture, so its rect
@@ -188,15 +186,13 @@ namespace Klondike
 			// アニメーション中はどちらも見えるようにしておく
 			ShowBothFace();
 
-			Transform obj = _body;
-
 			// 設定されているのがあれば、まとめて破棄しちゃう
 			// NOTE:カードひっくり返すアニメと、ゲーム開始/終了アニメが競合するとどうにもできないので
-			obj.DestoryTweenHasProperty<RotationTweenProperty>();
+			_body.DestoryTweenHasProperty<RotationTweenProperty>();
 
 			if (duration == 0f)
 			{
-				obj.localEulerAngles = to;
+				_body.localEulerAngles = to;
 				// An instant flip shows the state's face at once.
 				frontSprite.enabled = State != Card.STATE.BACK;
 				frontSprite.gameObject.SetActive(State != Card.STATE.BACK);
@@ -205,7 +201,7 @@ namespace Klondike
 			else
 			{
 				var tweenConfig = new GoTweenConfig().localRotation(to, false);
-				tweenConfig.Play(obj, duration, OnFlipComplete);
+				tweenConfig.Play(_body, duration, OnFlipComplete);
 
                 // gotweenにコールバックパラメータを喰わせられないので、ワンクッションはさんで適当に待つ
 				StartCoroutine(WaitFlipHalf(duration / 2f));

@@ -7,8 +7,7 @@ namespace Klondike
         protected override Vector3 CalcLocalPosition(UICard uic)
         {
             int index = uiCardList.IndexOf(uic);
-            var pos = new Vector3(0, index * 1, -index);
-            return pos;
+            return new Vector3(0, index, -index);
         }
     }
 }
