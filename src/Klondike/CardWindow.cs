@@ -20,13 +20,13 @@ namespace Klondike
 		{
 			// ロックの初期表示設定
 			for (int i = 0; i < bgDesignButtons.Count; i++) {
-				var go = bgDesignButtons[i];
+				var button = bgDesignButtons[i];
 				// Keys are built from bgList by index, so bgList must hold at least as many
 				// entries as there are buttons.
 				var key = SaveManager.design.bgList[i] + "_trump";
-				bgDesignButtonDict.Add(key, go);
-				if (SaveManager.design.GetLockedCards().Contains(key)) go.GetComponent<LockedView>().Lock();
-				go.onClick.AddListener(OnSelectBackground);
+				bgDesignButtonDict.Add(key, button);
+				if (SaveManager.design.GetLockedCards().Contains(key)) button.GetComponent<LockedView>().Lock();
+				button.onClick.AddListener(OnSelectBackground);
 			}
 			TryUpdateBG(SaveManager.design.currentCard.Value);
 		}

@@ -55,15 +55,15 @@ namespace Klondike
 			oneCardToPileButton.onClick.AddListener(OnOneCardToPileButtonClicked);
 			closeButton.onClick.AddListener(Close);
 
-			var goTween1 = new GoTweenConfig()
+			var containerTween = new GoTweenConfig()
 				.setIsFrom().scale(0.1f)
 				.setEaseType(GoEaseType.CubicOut);
-			container.transform.Play(goTween1, 0.35f);
+			container.transform.Play(containerTween, 0.35f);
 
-			var goTween2 = new GoTweenConfig()
+			var backgroundTween = new GoTweenConfig()
 				.setIsFrom().floatProp("alpha", 0f)
 				.setEaseType(GoEaseType.CubicOut);
-			background.Play(goTween2, 0.35f);
+			background.Play(backgroundTween, 0.35f);
 
 			// Opens on the search tab, which also plays the button sound as the window appears.
 			OnSearchButtonClicked();
@@ -102,16 +102,16 @@ namespace Klondike
 		{
 			CachedSingletonMonoBehaviour<AudioManager>.SharedInstance.PlaySE(Keystore.se_button_back);
 
-			var goTween1 = new GoTweenConfig()
+			var containerTween = new GoTweenConfig()
 				.setEaseType(GoEaseType.SineIn)
 				.scale(0.1f);
-			container.transform.Play(goTween1, 0.3f);
+			container.transform.Play(containerTween, 0.3f);
 
-			var goTween2 = new GoTweenConfig()
+			var backgroundTween = new GoTweenConfig()
 				.setEaseType(GoEaseType.SineIn)
 				.floatProp("alpha", 0f);
 			// The window is destroyed only after the fade finishes.
-			background.Play(goTween2, 0.3f, () =>
+			background.Play(backgroundTween, 0.3f, () =>
 				{
 					Destroy(gameObject);
 				});

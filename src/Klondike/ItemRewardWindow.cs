@@ -50,14 +50,14 @@ namespace Klondike
             Transform parent,
             RewardTypes reward)
         {
-            var go = Zenmemex.Resource.Instantiate<ItemRewardWindow>("ItemRewardWindow");
-            go.transform.SetParent(parent);
-            go.transform.Init();
-            go.transform.localPosition = Vector3.zero;
+            var window = Zenmemex.Resource.Instantiate<ItemRewardWindow>("ItemRewardWindow");
+            window.transform.SetParent(parent);
+            window.transform.Init();
+            window.transform.localPosition = Vector3.zero;
             // Reward is read in Start, so it must be set before the next frame, as done here.
-            go.Reward = reward;
+            window.Reward = reward;
 
-            return go;
+            return window;
         }
 
         void Start()

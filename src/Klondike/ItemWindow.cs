@@ -180,10 +180,10 @@ namespace Klondike
 			// Starts the cooldown before the wheel shows, so the wheel button hides even if the
 			// wheel is never spun.
 			itemRouletteTimer.StartTimer();
-			var rouletee = ItemRoulette.Create(itemRoulettePrefab, CachedMain.uiTable.gameObject.transform, Vector3.zero, Vector3.one, true);
+			var roulette = ItemRoulette.Create(itemRoulettePrefab, CachedMain.uiTable.gameObject.transform, Vector3.zero, Vector3.one, true);
 			// Only the first close result is used; any other prize leaves the table unchanged but
 			// still closes the window.
-			rouletee.OnCloseAsObservable().First().Subscribe(prize => {
+			roulette.OnCloseAsObservable().First().Subscribe(prize => {
 				if(prize == ItemLotteryArea.PrizeType.Search) {
 					SaveManager.status.isUsedItem = true;
 					CachedMain.uiTable.ShowAceMarks();

@@ -89,10 +89,10 @@ namespace Klondike {
 		
 		// FINDER
 		public Card[] GetMovableCards(CardSpaceModel take, Card selected) {
-			var take2 = take as ITakable;
-			if (take2 == null) return new Card[0];
+			var takable = take as ITakable;
+			if (takable == null) return new Card[0];
 			
-			var willTake = take2.GetWillTake (selected);
+			var willTake = takable.GetWillTake (selected);
 			if (!CanMoveByTableInfo(take, willTake))
 				return new Card[0];
 				
@@ -132,8 +132,8 @@ namespace Klondike {
 			var willTake = takable.GetWillTake (selected);
 			
 			foreach (var pileSpace in pilableSpaces) {
-				var ips = (IPilable)pileSpace;
-				if (!ips.CanPile (willTake)) continue;
+				var pilable = (IPilable)pileSpace;
+				if (!pilable.CanPile (willTake)) continue;
 				
 				var param = CreateMoveParam(takeSpace, pileSpace, selected);
 				if (!CanPileByTableInfo(param, willTake))

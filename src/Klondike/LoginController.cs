@@ -50,11 +50,11 @@ namespace Klondike
         {
             // Counts whole calendar days since the last recorded login; 0 or a negative value
             // grants nothing.
-            var totalDays = DateTime.Today - SaveManager.status.loginToday;
-            int OneAgo = (int)totalDays.TotalDays;
+            var sinceLastLogin = DateTime.Today - SaveManager.status.loginToday;
+            int daysSinceLastLogin = (int)sinceLastLogin.TotalDays;
 
             // 昨日ログイン
-            if (OneAgo == 1)
+            if (daysSinceLastLogin == 1)
             {
                 CalculationLoginDays();
                 GrantBouns();
@@ -63,7 +63,7 @@ namespace Klondike
                 LoginedInToday = false;
             }
             // 複数日ログインしていない
-            else if (OneAgo > 1)
+            else if (daysSinceLastLogin > 1)
             {
                 // A gap of two or more days restarts the streak at day 1, week 1.
                 CalculationLoginDays(1, true);

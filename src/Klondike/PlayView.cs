@@ -358,7 +358,7 @@ namespace Klondike
         }
 
 		public void UpdateTimeLabel(float time){
-			if (timerLabel.IsLabelHidden) {
+			if (timerLabel.IsLabelShown) {
 				timerLabel.ShowLabel ();
 			}
 			string timeString = Klondike.Formatter.FormatedStringWithoutMilisec (time, Formatter.Language.English);

@@ -32,7 +32,7 @@ namespace Klondike
         /// <summary>
         /// ラベルが表示されていれば true
         /// </summary>
-        public bool IsLabelHidden
+        public bool IsLabelShown
         {
             get { return label.gameObject.activeInHierarchy; }
         }

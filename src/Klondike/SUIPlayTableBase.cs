@@ -210,13 +210,13 @@ namespace Klondike {
 			return null;
 		}
 		
-		private Vector3 onPressCardLocalPosition;
+		private Vector3 onPressCursorPosition;
 		
 		private Transform mDraggingTarget;
 		
 		public void PressUICard(UICard uic, bool isDown) {
 			if (isDown) {
-				onPressCardLocalPosition = CursorPosition;				
+				onPressCursorPosition = CursorPosition;				
 			}
 		}
 		
@@ -235,7 +235,7 @@ namespace Klondike {
 			DraggingContainer.transform.SetParent(transform);
 			// The container starts at the cursor position recorded on press, so the drag begins
 			// where the finger went down.
-			DraggingContainer.transform.localPosition = onPressCardLocalPosition;
+			DraggingContainer.transform.localPosition = onPressCursorPosition;
 			
 			var can = OnTryDragStartUICard(uic, from);
 			if (!can) {
@@ -290,17 +290,17 @@ namespace Klondike {
 					continue;
 				}
 				
-				var col = hit.collider.GetComponent<UICardSpace>();
-				if (col == null) continue;
+				var space = hit.collider.GetComponent<UICardSpace>();
+				if (space == null) continue;
 				
 				if (prevHoverSpace == null) {
-					OnHoverEnter(col);
-					prevHoverSpace = col;
+					OnHoverEnter(space);
+					prevHoverSpace = space;
 				} else {
-					if (prevHoverSpace == col) continue;
+					if (prevHoverSpace == space) continue;
 					OnHoverExit(prevHoverSpace);
-					OnHoverEnter(col);
-					prevHoverSpace = col;
+					OnHoverEnter(space);
+					prevHoverSpace = space;
 				}
 			}
 		}
@@ -325,9 +325,9 @@ namespace Klondike {
 		
 		#region tap
 		public void TapUICard(UICard uic) {
-			var uiHowner = FindBelongSpace(uic);
+			var ownerSpace = FindBelongSpace(uic);
 			
-			OnTapUICard(uic, uiHowner);
+			OnTapUICard(uic, ownerSpace);
 		}
 		
 		protected virtual void OnTapUICard(UICard uic, UICardSpace uiSpace) {}
@@ -338,12 +338,12 @@ namespace Klondike {
 		private UICardSpace RaycastSearchUISpace() {
 			RaycastHit hit;
 			// The ray starts at the world point of the cursor on this table.
-			Vector3 mx = transform.TransformPoint(CursorPosition);
-			mx.z -= 10f;
+			Vector3 rayOrigin = transform.TransformPoint(CursorPosition);
+			rayOrigin.z -= 10f;
 			
-			bool b = Physics.Raycast(mx, Vector3.forward, out hit);
+			bool hasHit = Physics.Raycast(rayOrigin, Vector3.forward, out hit);
 			
-			if (!b) return null;
+			if (!hasHit) return null;
 			
 			// A space's own collider wins; a hit card resolves to the space that holds it.
 			var space = hit.collider.GetComponent<UICardSpace>();

@@ -66,9 +66,9 @@ namespace Klondike {
                     return StampWindow.Create(stampWindow, this.gameObject.transform).ObserveClose();
                 })
                 .SelectMany(_ => {
-                    var lt = ItemRoulette.Create(itemRoulettePrefab, gameObject.transform, Vector3.zero, Vector3.one, true);
+                    var roulette = ItemRoulette.Create(itemRoulettePrefab, gameObject.transform, Vector3.zero, Vector3.one, true);
 
-                    return lt.OnCloseAsObservable().First();
+                    return roulette.OnCloseAsObservable().First();
                 })
                 
                 .Subscribe(prize => {
