@@ -272,10 +272,12 @@ namespace Klondike {
 			
 			// The ray starts 100 units in front of the dragged cards and runs forward through
 			// them, so the spaces behind are hit; only card spaces count.
-			var hits = Physics.RaycastAll(mDraggingTarget.position.AddZ(-100), Vector3.forward, 100000f)
-				.Where(hit => hit.collider.tag == TAG_CARDSPACE && hit.collider.GetComponent<UICardSpace>() != null).ToArray();
+			var spaces = Physics.RaycastAll(mDraggingTarget.position.AddZ(-100), Vector3.forward, 100000f)
+				.Where(hit => hit.collider.tag == TAG_CARDSPACE)
+				.Select(hit => hit.collider.GetComponent<UICardSpace>())
+				.Where(space => space != null).ToArray();
 			
-			if (hits.IsEmpty()) {
+			if (spaces.IsEmpty()) {
 				if (prevHoverSpace != null) {
 					OnHoverExit(prevHoverSpace);
 					prevHoverSpace = null;
@@ -285,14 +287,7 @@ namespace Klondike {
 			
 			// Each new space hit fires exit for the previous one and enter for itself; the last
 			// matching hit becomes prevHoverSpace.
-			foreach (var hit in hits) {
-				if (hit.collider.tag != TAG_CARDSPACE) {
-					continue;
-				}
-				
-				var space = hit.collider.GetComponent<UICardSpace>();
-				if (space == null) continue;
-				
+			foreach (var space in spaces) {
 				if (prevHoverSpace == null) {
 					OnHoverEnter(space);
 					prevHoverSpace = space;
